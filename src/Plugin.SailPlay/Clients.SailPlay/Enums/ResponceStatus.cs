@@ -1,0 +1,7 @@
+namespace Clients.SailPlay.Enums;
+
+public enum ResponceStatus
+{
+    Ok,
+    Error
+}
