@@ -32,7 +32,6 @@ public class SailPlayServer
     private object Answer(string method, NameValueCollection query)
     {
         var user = Find(query, "");
-        var fromUser = Find(query, "from_");
         switch (method)
         {
             case "add/":
@@ -41,6 +40,7 @@ public class SailPlayServer
                 _users.Add(user = new User { phone = query["user_phone"], origin_user_id = query["origin_user_id"] });
                 break;
             case "merge/":
+                var fromUser = Find(query, "from_");
                 user = fromUser == null ? null : Find(query, "to_");
                 if (user != null)
                 {

@@ -1,6 +1,7 @@
 using Clients.SailPlay.Params;
 using Plugin.SailPlay.App;
 using Plugin.SailPlay.App.Helpers;
+using Plugin.SailPlay.App.Models;
 using Plugin.SailPlay.App.Wpf.Models;
 using Resto.Front.Api;
 using SailPlay.Server;
@@ -35,7 +36,7 @@ public class NewCardModelTests
         _model.NewCardRegistration();
         Assert.True(SpinWait.SpinUntil(() => !_model.IsLoading, 10000));
         Assert.Contains(_host.Messages, m => m.EndsWith(string.Format(CultureHelper.GetCultureString(message), cardTaken ? card : _model.Phone)));
-        Assert.Equal(phoneKnown && !cardTaken, _host.GetOrderById(_model._orderId.Value).ExternalData.TryGetValue("SailPlay.CheckinData", out var guest) && guest.Contains($"\"CardNumber\":\"{card}\""));
+        Assert.Equal(phoneKnown && !cardTaken, _host.GetOrderById(_model._orderId.Value).ExternalData.TryGetValue(CheckinData.Key, out var guest) && guest.Contains($"\"CardNumber\":\"{card}\""));
     }
 
     [Fact]

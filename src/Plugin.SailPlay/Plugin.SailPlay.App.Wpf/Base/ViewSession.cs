@@ -8,7 +8,7 @@ public static class ViewModel
     public static Window Window { get; set; }
 }
 
-// WPF-типы только в лямбдах своего UI-потока (Mono)
+// WPF-типы только в лямбдах UI-потока (Mono)
 public class ViewSession
 {
     private SynchronizationContext _context;
