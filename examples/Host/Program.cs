@@ -7,4 +7,4 @@ new SailPlayServer("http://localhost:8085/api/v2/");
 var host = new FrontHost();
 new SailPlayPlugin(host);
 host.Button(host.CreateOrder(), host);
-// Ждёт закрытия окна плагина
+// Ждёт закрытия окна

@@ -323,7 +323,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
                     order.SetCheckinData(CheckinData.Parse(user), _operationService);
                 }
 
-                if (!string.IsNullOrWhiteSpace(user.FirstName)
+                if (_orderId != null && !string.IsNullOrWhiteSpace(user.FirstName)
                     && !string.IsNullOrWhiteSpace(user.LastName) && !string.IsNullOrWhiteSpace(user.MiddleName))
                 {
                     PluginContext.ViewSession.ShowView(() => OrderGuestInfoView.Generator(_orderId.Value, _viewManager, _onError, _operationService));

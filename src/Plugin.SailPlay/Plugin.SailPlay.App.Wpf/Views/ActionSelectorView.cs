@@ -7,7 +7,7 @@ namespace Plugin.SailPlay.App.Wpf.Views;
 
 public class ActionSelectorView : UserControl
 {
-    public static ActionSelectorView Generator(Guid orderId, IViewManager viewManager, Action<Exception> onError, IOperationService operationService) => new()
+    public static ActionSelectorView Generator(Guid? orderId, IViewManager viewManager, Action<Exception> onError, IOperationService operationService) => new()
     {
         Content = Panel(null,
             ("Новая карта", () => PluginContext.ViewSession.ShowView(() => NewCardView.Generator(orderId, viewManager, onError, operationService))),
@@ -30,7 +30,7 @@ public class ActionSelectorView : UserControl
 public class GuestProfileView : UserControl
 {
     public static GuestProfileView Generator(string phone, Guid? orderId, IViewManager viewManager, Action<Exception> onError, IOperationService operationService) =>
-        new() { Content = ActionSelectorView.Panel(phone, ("Назад", () => PluginContext.ViewSession.ShowView(() => ActionSelectorView.Generator(orderId.Value, viewManager, onError, operationService)))) };
+        new() { Content = ActionSelectorView.Panel(phone, ("Назад", () => PluginContext.ViewSession.ShowView(() => ActionSelectorView.Generator(orderId, viewManager, onError, operationService)))) };
 }
 
 public class OrderGuestInfoView : UserControl
