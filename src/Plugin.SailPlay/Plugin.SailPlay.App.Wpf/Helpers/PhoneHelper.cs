@@ -6,7 +6,7 @@ internal static class PhoneHelper
 
     public static string GetCodeCountry(string cultureKey) => Phones[cultureKey].Code;
 
-    public static int GetMaxLenght(string cultureKey) => Phones[cultureKey].Length;
+    public static int GetMaxLength(string cultureKey) => Phones[cultureKey].Length;
 
     public static string GetPhoneWithoutCountryCode(string phone, string cultureKey) =>
         phone.StartsWith(GetCodeCountry(cultureKey)) ? phone.Substring(GetCodeCountry(cultureKey).Length) : phone;

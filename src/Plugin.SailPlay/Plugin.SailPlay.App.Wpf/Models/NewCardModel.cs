@@ -68,8 +68,8 @@ namespace Plugin.SailPlay.App.Wpf.Models
             get { return _phone; }
             set
             {
-                var currentCultureKeay = CultureHelper.GetConfigCultureKey();
-                _phone = PhoneHelper.GetCodeCountry(currentCultureKeay) + value;
+                var currentCultureKey = CultureHelper.GetConfigCultureKey();
+                _phone = PhoneHelper.GetCodeCountry(currentCultureKey) + value;
                 NumberSecondsBeforeSending = 0;
                 Code = string.Empty;
                 OnPropertyChanged(nameof(Phone));
@@ -167,7 +167,7 @@ namespace Plugin.SailPlay.App.Wpf.Models
         {
             try
             {
-                int maxLength = PhoneHelper.GetMaxLenght(CultureHelper.GetConfigCultureKey());
+                int maxLength = PhoneHelper.GetMaxLength(CultureHelper.GetConfigCultureKey());
                 string phoneWithoutCode = PhoneHelper.GetPhoneWithoutCountryCode(
                     Phone,
                     CultureHelper.GetConfigCultureKey());

@@ -8,7 +8,7 @@ internal class PhoneValidator : AbstractValidator<string>
     public PhoneValidator()
     {
         var cultureKey = CultureHelper.GetConfigCultureKey();
-        RuleFor(x => x).Matches($@"^{PhoneHelper.GetCodeCountry(cultureKey)}\d{{{PhoneHelper.GetMaxLenght(cultureKey)}}}$");
+        RuleFor(x => x).Matches($@"^{PhoneHelper.GetCodeCountry(cultureKey)}\d{{{PhoneHelper.GetMaxLength(cultureKey)}}}$");
     }
 }
 
